@@ -135,18 +135,17 @@ using UnityEngine.SceneManagement;
 		{
 			bool enabled;
 
-			// A "pause" value of 0, or a missing key, is taken as sound off, so the first press
-			// turns sound on. The listener is looked up on a camera named "Main Camera", not on
-			// CameraAudioListener.
-			if (PlayerPrefs.GetInt("pause") == 0)
+			// A "sound" value of 0 is sound off, so the press turns it on. The listener is looked
+			// up on a camera named "Main Camera", not on CameraAudioListener.
+			if (PlayerPrefs.GetInt("sound") == 0)
 			{
-				PlayerPrefs.SetInt("pause",1);
+				PlayerPrefs.SetInt("sound",1);
 				enabled = true;
 				ImageSoundButton.sprite = SoundEnabled; 
 			}
 			else
 			{
-				PlayerPrefs.SetInt("pause",0);
+				PlayerPrefs.SetInt("sound",0);
 				enabled = false;
 				ImageSoundButton.sprite = SoundDisabled; 
 			}
@@ -247,8 +246,7 @@ using UnityEngine.SceneManagement;
 					// Stars are read here from the keys finalized by the unlock loop above.
 					LoadLevelButtons(); // Запускаем функцию, отвечающую за отображение на кнопках звездочек.
 				}
-				// Only the "sound" key drives the listener at startup. The sound button below
-				// stores its state under "pause" instead.
+				// The "sound" key drives the listener at startup, as it does for the sound button.
 				CameraAudioListener.enabled = (PlayerPrefs.GetInt("sound") == 1) ? true : false; // И включаем звук соответственно тому, что загрузили выше.
 			}
 

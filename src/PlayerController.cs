@@ -307,6 +307,7 @@ public class PlayerController : MonoBehaviour {
         }
     }
     public void ActiveDeactiveWeapon(int n) {
+        weapons[n].isActive = !weapons[n].isActive;
     }
     private void UpdateStatsWeapon(int n) {
         if (isMain) {
@@ -576,6 +577,7 @@ public class PlayerController : MonoBehaviour {
     void SendBonus(string s) {
     }  
 
+    [PunRPC]
     private void SendDeath(string s, bool b) {
     	if (s == mechName) {
     		isAlive = b;
@@ -1148,7 +1150,7 @@ public class PlayerController : MonoBehaviour {
                                     Debug.Log("<color=green>" + s + " kill " + mechName + "</color>");
                                      PlayerPrefs.SetInt("kills", PlayerPrefs.GetInt("kills") + 1); 
                                      Main.Instance.plc.localKills++; 
-                                     Main.Instance.gm.kills = localKills; 
+                                     Main.Instance.gm.kills = Main.Instance.plc.localKills; 
                                     //UPD STATS
                                 }
 
