@@ -19,22 +19,22 @@ public static class Scenes
 	// The parts catalog. Legs: name, cost, speed, turnSpeedLegs, turnSpeedTop.
 	static readonly (string, int, float, float, float)[] Legs =
 	{
-		("Walker", 0, 5f, 0.01f, 0.25f), ("Strider", 80, 6f, 0.012f, 0.5f), ("Crawler", 120, 4f, 0.015f, 0.75f),
-		("Hopper", 160, 7f, 0.01f, 1f), ("Titan Legs", 240, 5f, 0.02f, 1.25f), ("Spider", 320, 8f, 0.02f, 1.5f)
+		("Walker", 0, 5f, 0.01f, 0.25f), ("Strider", 40, 6f, 0.012f, 0.5f), ("Crawler", 80, 4f, 0.015f, 0.75f),
+		("Hopper", 120, 7f, 0.01f, 1f), ("Titan Legs", 200, 5f, 0.02f, 1.25f), ("Spider", 280, 8f, 0.02f, 1.5f)
 	};
 	// Bodies: name, cost, healthMax, armorMax, bonus.
 	static readonly (string, int, float, float, float)[] Bodies =
 	{
-		("Scout", 0, 100f, 50f, 1f), ("Guard", 80, 150f, 80f, 2f), ("Knight", 160, 200f, 100f, 3f),
-		("Tank", 240, 300f, 150f, 4f), ("Fortress", 320, 400f, 200f, 5f)
+		("Scout", 0, 100f, 50f, 1f), ("Guard", 40, 150f, 80f, 2f), ("Knight", 120, 200f, 100f, 3f),
+		("Tank", 200, 300f, 150f, 4f), ("Fortress", 300, 400f, 200f, 5f)
 	};
 	// Weapons: name, cost, damage, range, ammoClipMax, fireTimer, fireRechargingTimer, soundNumber.
 	static readonly (string, int, int, float, int, float, float, int)[] Weapons =
 	{
-		("Machine Gun", 0, 10, 60f, 20, 0.2f, 2f, 0), ("Cannon", 60, 30, 70f, 5, 0.8f, 3f, 1),
-		("Laser", 90, 15, 80f, 10, 0.3f, 2.6f, 2), ("Rocket", 120, 40, 90f, 4, 1f, 4f, 1),
-		("Shotgun", 100, 25, 50f, 6, 0.5f, 2.5f, 1), ("Plasma", 150, 35, 70f, 8, 0.4f, 3f, 2),
-		("Minigun", 130, 8, 60f, 50, 0.1f, 3f, 0), ("Railgun", 200, 60, 100f, 3, 1.5f, 5f, 2),
+		("Machine Gun", 0, 10, 60f, 20, 0.2f, 2f, 0), ("Cannon", 40, 30, 70f, 5, 0.8f, 3f, 1),
+		("Laser", 80, 15, 80f, 10, 0.3f, 2.6f, 2), ("Rocket", 120, 40, 90f, 4, 1f, 4f, 1),
+		("Shotgun", 80, 25, 50f, 6, 0.5f, 2.5f, 1), ("Plasma", 160, 35, 70f, 8, 0.4f, 3f, 2),
+		("Minigun", 120, 8, 60f, 50, 0.1f, 3f, 0), ("Railgun", 200, 60, 100f, 3, 1.5f, 5f, 2),
 		("None", 0, 0, 0f, 1, 1f, 1f, 0)
 	};
 
@@ -139,7 +139,7 @@ public static class Scenes
 				Bullet bullet = Add<Bullet>("Bullet " + w.weaponName, prefabs);
 				bullet.gameObject.tag = "Bullet";
 				bullet.damage = w.damage;
-				bullet.speed = 50f;
+				bullet.speed = 120f;
 				bullet.lifetime = w.range / bullet.speed;
 				SphereCollider c = bullet.gameObject.AddComponent<SphereCollider>();
 				c.isTrigger = true;
@@ -326,7 +326,7 @@ public static class Scenes
 		main.playerPrefab = player.gameObject;
 
 		// Bots: name, leg, body, weapons left, right and top.
-		(string, int, int, int, int, int)[] bots = { ("Rex", 1, 0, 8, 0, 8), ("Vex", 2, 1, 8, 2, 8), ("Zed", 0, 2, 8, 1, 8) };
+		(string, int, int, int, int, int)[] bots = { ("Rex", 1, 0, 8, 0, 8), ("Vex", 2, 0, 8, 2, 8), ("Zed", 0, 1, 8, 0, 8) };
 		main.botPrefabs = new GameObject[bots.Length];
 		for (int i = 0; i < bots.Length; i++)
 		{
