@@ -98,15 +98,16 @@ public class BattleTests
 	[Fact]
 	public void BotsKillThePlayerAndTheLosePopupShowsTheBattlesGains()
 	{
-		Play.Battle(0, "xp", "5", "scores", "7");
-		string log = Play.Log("axis Horizontal2 0.3", "frames 1500");
+		Play.Battle(0, "xp", "5", "scores", "7", "currentWeapons0", "7", "currentWeapons1", "7", "currentWeapons2", "7");
+		string log = Play.Log("frames 120", "click btnFire", "axis Horizontal2 0.3", "frames 4000");
 		GameManager gm = Main.Instance.gm;
 		Assert.False(Play.Player.isAlive);
 		Assert.True(gm.PopupLose.activeSelf);
 		Assert.Equal("+" + (gm.xp - 5), Play.Text("txtXpOnCurrentBattle"));
 		Assert.Equal("+" + (gm.scores - 7), Play.Text("txtScoresOnCurrentBattle"));
 		Assert.Equal(gm.kills.ToString(), Play.Text("txtKills"));
-		Assert.Equal(new[] { gm.xp, gm.scores }, new[] { PlayerPrefs.GetInt("xp"), PlayerPrefs.GetInt("scores") });
+		Assert.Equal(new[] { "+3", "+40", "1" }, new[] { "txtXpOnCurrentBattle", "txtScoresOnCurrentBattle", "txtKills" }.Select(Play.Text));
+		Assert.Equal(new[] { 8, 47 }, new[] { PlayerPrefs.GetInt("xp"), PlayerPrefs.GetInt("scores") });
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains("Analytics: Lose", log);
 		Assert.Contains("Ad shown", log);
