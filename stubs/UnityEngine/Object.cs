@@ -223,7 +223,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }

@@ -114,11 +114,8 @@ namespace UnityEngine
 	[System.AttributeUsage(System.AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : System.Attribute
 	{
-		public readonly string header;
-
 		public HeaderAttribute(string header)
 		{
-			this.header = header;
 		}
 	}
 }
