@@ -70,7 +70,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			transform = new Transform();
-			transform.go = this;
+			transform.owner = this;
 			components.Add(transform);
 			EngineHost.objects.Add(this);
 		}
@@ -141,26 +141,26 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
-		internal GameObject go;
+		internal GameObject owner;
 		internal bool awoken, started;
 
-		public GameObject gameObject { get { return go; } }
-		public Transform transform { get { return go.transform; } }
+		public GameObject gameObject { get { return owner; } }
+		public Transform transform { get { return owner.transform; } }
 
 		public override string name
 		{
-			get { return go.name; }
-			set { go.name = value; }
+			get { return owner.name; }
+			set { owner.name = value; }
 		}
 
 		public T GetComponent<T>()
 		{
-			return go.GetComponent<T>();
+			return owner.GetComponent<T>();
 		}
 
 		public bool CompareTag(string value)
 		{
-			return go.CompareTag(value);
+			return owner.CompareTag(value);
 		}
 	}
 
