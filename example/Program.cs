@@ -208,7 +208,14 @@ public static class Program
 		}
 		else if (global::Main.Instance != null)
 		{
-			Console.WriteLine("battle: scores " + global::Main.Instance.gm.scores + " xp " + global::Main.Instance.gm.xp + " kills " + global::Main.Instance.gm.kills + (Time.timeScale == 0f ? " (stopped)" : ""));
+			global::Main main = global::Main.Instance;
+			PlayerController followed = main.trPlayers.Select(t => t.GetComponent<PlayerController>()).FirstOrDefault(p => p != null && p.trBody == main.smoothFollow.target);
+			Console.WriteLine("camera follows " + (followed == null ? "nothing" : followed.mechName) + "; bases shown: " + string.Join(", ", Enumerable.Range(0, main.bases.Length).Where(i => main.bases[i].activeSelf)));
+			foreach (GameObject shot in GameObject.FindGameObjectsWithTag("Bullet"))
+			{
+				Console.WriteLine("bullet of id " + shot.GetComponent<Bullet>().numMechOwner + " at " + shot.transform.position);
+			}
+			Console.WriteLine("battle: scores " + main.gm.scores + " xp " + main.gm.xp + " kills " + main.gm.kills + (Time.timeScale == 0f ? " (stopped)" : ""));
 		}
 	}
 }
