@@ -55,9 +55,7 @@ public class MenuTests
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(Play.Menu.TextLoading.activeSelf);
 		Assert.Equal(1, PlayerPrefs.GetInt("levelCurrent"));
-		Play.Do("frames 1");
-		Assert.Null(Play.Menu);
-		Assert.NotNull(Main.Instance.plc);
+		Play.GameLoadsNextFrame();
 	}
 
 	[Fact]
@@ -71,9 +69,7 @@ public class MenuTests
 		Play.Do("load Menu", "click btnStart", "click btnLevel2");
 		Assert.Equal(2, PlayerPrefs.GetInt("levelCurrent"));
 		Assert.True(Play.Shown("TextLoadingLevel"));
-		Play.Do("frames 1");
-		Assert.Null(Play.Menu);
-		Assert.NotNull(Main.Instance.plc);
+		Play.GameLoadsNextFrame();
 	}
 
 	[Fact]

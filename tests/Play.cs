@@ -95,6 +95,13 @@ static class Play
 		Do("load Menu", "type inputName Ace", "click btnMode" + mode, "click btnStart", "click btnLevel1", "frames 1");
 	}
 
+	public static void GameLoadsNextFrame()
+	{
+		Do("frames 1");
+		Xunit.Assert.Null(Menu);
+		Xunit.Assert.NotNull(global::Main.Instance.plc);
+	}
+
 	public static PlayerController Player { get { return global::Main.Instance.plc; } }
 
 	public static PlayerController Mech(string name)
