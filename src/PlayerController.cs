@@ -501,9 +501,7 @@ public class PlayerController : MonoBehaviour {
     [PunRPC]
     void SendHV(float varh, float varv, float varh2, float varv2) {
     	h = varh; 
-    	h2 = varh2; 
     	v = varv; 
-    	v2 = varv2; 
 	    trLegs.rotation = Quaternion.Euler(new Vector3(0, varh2, 0));
         trBody.rotation = Quaternion.Euler(new Vector3(0, varv2, 0));
     }

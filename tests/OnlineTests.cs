@@ -48,6 +48,16 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void CopyKeepsTheLegsAndBodyHeadingsThatSendHVSends()
+	{
+		Play.Battle(1);
+		Play.Do("join Bob", "frames 400", "rpc Bob SendName Bob 0", "rpc Bob SendHV 0.5 0.5 45 90", "frames 1");
+		PlayerController bob = Play.Mech("Bob");
+		Assert.Equal(45, bob.trLegs.rotation.eulerAngles.y, 1);
+		Assert.Equal(90, bob.trBody.rotation.eulerAngles.y, 1);
+	}
+
+	[Fact]
 	public void ConnectedPlayerSwitchesTheGameOutOfSingleMode()
 	{
 		Play.Battle(0);
