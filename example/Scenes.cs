@@ -195,6 +195,7 @@ public static class Scenes
 		}
 		level.Lock = Add<Image>("Lock", level.gameObject).gameObject;
 		m.LevelButton = level.gameObject;
+		MakeButton("btnBack", m.PopupLevels, () => m.LoadLevel("Menu"));
 		m.PopupLevels.SetActive(false);
 
 		GameObject shop = Make("Shop", main);

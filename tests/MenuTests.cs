@@ -202,14 +202,14 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void SiteLoadLevelAndQuit()
+	public void SiteBackFromTheLevelsAndQuit()
 	{
 		Play.Start();
 		Assert.Contains("Open URL: https://example.com/mech-arena", Play.Log("click btnSite"));
-		Play.Menu.LoadLevel("Game");
-		Play.Do("frames 1");
-		Assert.NotNull(Main.Instance.plc);
-		Play.Start("click btnQuit");
+		Play.Do("click btnStart", "click btnBack", "frames 1");
+		Assert.True(Play.Shown("btnStart"));
+		Assert.False(Play.Shown("btnLevel1"));
+		Play.Do("click btnQuit");
 		Assert.True(EngineHost.Quitting);
 	}
 }
