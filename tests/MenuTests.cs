@@ -82,6 +82,8 @@ public class MenuTests
 		Play.Do("click btnSound");
 		Assert.True(Play.Menu.CameraAudioListener.enabled);
 		Assert.Equal("sound on", Play.Menu.ImageSoundButton.sprite.name);
+		Play.Do("click btnSound", "load Menu");
+		Assert.False(Play.Menu.CameraAudioListener.enabled);
 	}
 
 	[Fact]
