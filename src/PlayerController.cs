@@ -65,7 +65,7 @@ public class PlayerController : MonoBehaviour {
 	//All Weapons
 	[Header("Weapons")]
 	public Weapon[] weapons; 
-	private int wk = 0; 
+	private int fireFrames = 0; 
 	
 	
 	// Inputs
@@ -82,7 +82,7 @@ public class PlayerController : MonoBehaviour {
 	public Transform trLegs; 
 
 	//Move vars
-	private float sp = 0;
+	private float animSpeed = 0;
 	public float angle = 0;
 	public float angle2 = 0; 
     private int intAngle = 0; 
@@ -115,17 +115,17 @@ public class PlayerController : MonoBehaviour {
     public Transform[] trWeaponPlaces = new Transform[3]; //0-Left, 1-Right, 2-Top
     public GameObject[] currentMechWeapons = new GameObject[3]; //0-Left, 1-Right, 2-Top
 	public string mechName;
-	private float nh = 0; 
-	private float nv = 0; 
+	private float moveRight = 0; 
+	private float moveForward = 0; 
 
 	public GameObject fx; 
 
-	private GameObject go; 
+	private GameObject bulletObject; 
 	private bool flag = false;
-	private float flagt = 0;
-	private float deadt;
+	private float spawnTimer = 0;
+	private float deadTimer;
 
-	private int kkk = 0; 
+	private int nameSendFrames = 0; 
 	private int dmg = 0; 
 
 	public TextMesh textMesh; 
@@ -138,21 +138,21 @@ public class PlayerController : MonoBehaviour {
     public UnityEngine.NavMeshAgent agent;  
     public float curDist = 0; 
     public float minDist = 0; 
-    private float kdv = 0; 
-    private Vector3 dv1; 
-    private Vector3 dv2; 
-    private float ddv = 0; 
+    private float positionSampleTimer = 0; 
+    private Vector3 lastPosition; 
+    private Vector3 previousPosition; 
+    private float movedDistance = 0; 
     public bool isFireBool = false;
-    private float thhh = 0; 
+    private float turnH = 0; 
 
-    private GameObject[] goss; 
+    private GameObject[] playersAtAwake; 
     public int numOfTargetPlayer = 0; 
 
     public GameObject flame; 
 
-    private float tdwn = 0; 
+    private float fallTimer = 0; 
 
-    private int dtk = 0; 
+    private int deathSendFrames = 0; 
 
     private Bullet bullet; 
     #endregion
@@ -171,9 +171,9 @@ public class PlayerController : MonoBehaviour {
             }
         } else {
             if (isBot) {
-                wk++; 
-                if (wk >= 12) {
-                    wk = UnityEngine.Random.Range(-10, 0);
+                fireFrames++; 
+                if (fireFrames >= 12) {
+                    fireFrames = UnityEngine.Random.Range(-10, 0);
                     FireFromAllWeapons();
                 }
             } else {            	
@@ -185,9 +185,9 @@ public class PlayerController : MonoBehaviour {
         }
 
         if (isFireBool && isMain) {
-        	wk++; 
-                if (wk >= 2) {
-                    wk = 0;
+        	fireFrames++; 
+                if (fireFrames >= 2) {
+                    fireFrames = 0;
                     FireFromAllWeapons();
                 }
         }
@@ -206,14 +206,14 @@ public class PlayerController : MonoBehaviour {
                 }
             }
             
-            nh = h * Mathf.Sin(angle * Mathf.PI / 180);
-            nv = v * Mathf.Sign(v) * Mathf.Cos(angle * Mathf.PI / 180);
+            moveRight = h * Mathf.Sin(angle * Mathf.PI / 180);
+            moveForward = v * Mathf.Sign(v) * Mathf.Cos(angle * Mathf.PI / 180);
 
 
             if (isMain) {
             	if (!Main.Instance.gm.PopupLose.activeSelf) {
-		            m_CurrentMovement = new Vector3 (nh, 0f, nv);
-		            tv3 = trBody.forward * nv + trBody.right * nh;
+		            m_CurrentMovement = new Vector3 (moveRight, 0f, moveForward);
+		            tv3 = trBody.forward * moveForward + trBody.right * moveRight;
 		            m_CurrentMovement = tv3;
 		            transform.position += tv3 * speed * Time.deltaTime;
 
@@ -225,8 +225,8 @@ public class PlayerController : MonoBehaviour {
 		            trBody.LookAt(transform.position + tv3 * 100);
 		            trBody.rotation = Quaternion.Euler(new Vector3(0, trBody.rotation.eulerAngles.y, 0) );
 		        } else {
-            		nh = 0;
-		            nv = 0;
+            		moveRight = 0;
+		            moveForward = 0;
             	}
             }
         }
@@ -260,10 +260,10 @@ public class PlayerController : MonoBehaviour {
         TurnLeftRight();
     }
     public void SetTurnH(float t) {
-        thhh = t; 
+        turnH = t; 
     }
     public void TurnLeftRight() {
-        trBody.Rotate(new Vector3(0, 1, 0) * thhh * Time.deltaTime);
+        trBody.Rotate(new Vector3(0, 1, 0) * turnH * Time.deltaTime);
     }
 
     public void FireFromAllWeapons() {
@@ -293,8 +293,8 @@ public class PlayerController : MonoBehaviour {
             			Main.Instance.soundsWeapon[weapons[n].soundNumber].Play();
             		}
             	}
-                go = (GameObject)Instantiate(weapons[n].bullet, weapons[n].bulletPlace.position, weapons[n].bulletPlace.rotation);
-				go.GetComponent<Bullet>().numMechOwner = playerId; 
+                bulletObject = (GameObject)Instantiate(weapons[n].bullet, weapons[n].bulletPlace.position, weapons[n].bulletPlace.rotation);
+				bulletObject.GetComponent<Bullet>().numMechOwner = playerId; 
             }
             
             if (weapons[n].ammoCurrent == 0) {
@@ -747,9 +747,9 @@ public class PlayerController : MonoBehaviour {
     }
 
     private void AnimationUpdate() {
-        sp = Mathf.Sqrt(nh * nh + nv * nv); 
+        animSpeed = Mathf.Sqrt(moveRight * moveRight + moveForward * moveForward); 
         if (Mathf.Abs(h) > 0.2f || Mathf.Abs(v) > 0.2f) {
-			anim.speed = sp; 
+			anim.speed = animSpeed; 
             if (!isBot) {
                 anim.Play("Base_Run"); 
             }
@@ -769,16 +769,16 @@ public class PlayerController : MonoBehaviour {
     private void Awake() {
     	freezeTimer = 6; 
 		m_TransformView = GetComponent<PhotonTransformView>();
-		deadt= 2; 
-        goss = GameObject.FindGameObjectsWithTag("Player");
+		deadTimer= 2; 
+        playersAtAwake = GameObject.FindGameObjectsWithTag("Player");
         PlayerPrefs.SetInt("GBNHZP", 0); 
     }
     private void Start() {
         agent = GetComponent<UnityEngine.NavMeshAgent>();
 
-        SetMechPositionAtSpawnPoint(goss.Length-1); //0,1,2,3
+        SetMechPositionAtSpawnPoint(playersAtAwake.Length-1); //0,1,2,3
         if (isSingleMode) {
-            playerId = goss.Length-1; //Set id by count of current players (local mode)        
+            playerId = playersAtAwake.Length-1; //Set id by count of current players (local mode)        
             if (isMain) {
             	Main.Instance.playerId = playerId; //Set id by count of current players (local mode)        
             	} else {
@@ -794,9 +794,9 @@ public class PlayerController : MonoBehaviour {
                 for (int i = 0; i < 4; i++) {
                     ar[i] = -1;
                 }
-                for (int i = 0; i < goss.Length; i++) {
-                    if (gameObject != goss[i]) {
-                        ar[goss[i].GetComponent<PlayerController>().playerId] = 1;
+                for (int i = 0; i < playersAtAwake.Length; i++) {
+                    if (gameObject != playersAtAwake[i]) {
+                        ar[playersAtAwake[i].GetComponent<PlayerController>().playerId] = 1;
                     }
                 }
                 for (int i = 0; i < 4; i++) {
@@ -864,9 +864,9 @@ public class PlayerController : MonoBehaviour {
 
     private void Update() {
         if (freezeTimer > 0) {
-        	if (flagt < 1) {
-        		flagt+= Time.deltaTime; 
-        		if (flagt >=1) {
+        	if (spawnTimer < 1) {
+        		spawnTimer+= Time.deltaTime; 
+        		if (spawnTimer >=1) {
                     SetMechPositionAtSpawnPoint(playerId); 
                     if (!isMain) {
 						UpdateMechView2(); 
@@ -892,22 +892,22 @@ public class PlayerController : MonoBehaviour {
 
         } else {
             if (!isSingleMode && !isMain && !isBot) {
-            	dtk++; 
-            	if (dtk > 5) {
-                	dtk = 0; 
+            	deathSendFrames++; 
+            	if (deathSendFrames > 5) {
+                	deathSendFrames = 0; 
                 	photonView.RPC("SendDeath", PhotonTargets.Others, mechName, isAlive);
                 }
             }
             if (transform.position.y < -30) {
-                tdwn+= Time.deltaTime; 
-                if (tdwn > 3) {
+                fallTimer+= Time.deltaTime; 
+                if (fallTimer > 3) {
                     Destroy (gameObject); 
                 }
             }
 
-            kkk++; 
-			if (kkk > 10) {
-				kkk = 0;
+            nameSendFrames++; 
+			if (nameSendFrames > 10) {
+				nameSendFrames = 0;
 				if (isMain) { 
 					if (!isSingleMode) {
                 		photonView.RPC("SendName", PhotonTargets.Others, mechName, Main.Instance.gm.kills);
@@ -916,11 +916,11 @@ public class PlayerController : MonoBehaviour {
             }
 
             if (isAlive) {
-                kdv+= Time.deltaTime; 
-                if (kdv > 0.2f) {
-                    dv2 = dv1; 
-                    dv1 = transform.position;
-                    ddv = Vector3.Distance(dv1, dv2);
+                positionSampleTimer+= Time.deltaTime; 
+                if (positionSampleTimer > 0.2f) {
+                    previousPosition = lastPosition; 
+                    lastPosition = transform.position;
+                    movedDistance = Vector3.Distance(lastPosition, previousPosition);
                     if (flame.activeSelf) {
                         flame.SetActive(false);
                     }
@@ -938,9 +938,9 @@ public class PlayerController : MonoBehaviour {
                     flame.SetActive(true);
                 }
                 anim.Play("Base_Idle");
-                deadt-= Time.deltaTime;
-                if (deadt < 0) {
-                	deadt = 99999; 
+                deadTimer-= Time.deltaTime;
+                if (deadTimer < 0) {
+                	deadTimer = 99999; 
                 }
                 if (health == healthMax) {
                     isAlive = true;
