@@ -85,9 +85,7 @@ public class PlayerController : MonoBehaviour {
 	private float animSpeed = 0;
 	public float angle = 0;
 	public float angle2 = 0; 
-    private int intAngle = 0; 
-    private Quaternion tqt; 
-    private Vector3 tv3; 
+    private Vector3 bodyForward; 
     public float freezeTimer = 0;
 
 	[Header("MechGeneration")]
@@ -110,7 +108,6 @@ public class PlayerController : MonoBehaviour {
 	public int m_CurrentWeapon2 = 0;
 	
     private Vector3 m_CurrentMovement;
-    private float m_CurrentTurnSpeed;
 
     public Transform[] trWeaponPlaces = new Transform[3]; //0-Left, 1-Right, 2-Top
     public GameObject[] currentMechWeapons = new GameObject[3]; //0-Left, 1-Right, 2-Top
@@ -121,7 +118,6 @@ public class PlayerController : MonoBehaviour {
 	public GameObject fx; 
 
 	private GameObject bulletObject; 
-	private bool flag = false;
 	private float spawnTimer = 0;
 	private float deadTimer;
 
@@ -212,17 +208,14 @@ public class PlayerController : MonoBehaviour {
 
             if (isMain) {
             	if (!Main.Instance.gm.PopupLose.activeSelf) {
-		            m_CurrentMovement = new Vector3 (moveRight, 0f, moveForward);
-		            tv3 = trBody.forward * moveForward + trBody.right * moveRight;
-		            m_CurrentMovement = tv3;
-		            transform.position += tv3 * speed * Time.deltaTime;
+		            m_CurrentMovement = trBody.forward * moveForward + trBody.right * moveRight;
+		            transform.position += m_CurrentMovement * speed * Time.deltaTime;
 
-		            tqt = trBody.rotation;
-		            tv3 = trBody.forward;
+		            bodyForward = trBody.forward;
 
 		            trLegs.LookAt(transform.position + m_CurrentMovement * 100);
 		            trLegs.rotation = Quaternion.Euler(new Vector3(0, trLegs.rotation.eulerAngles.y, 0) );
-		            trBody.LookAt(transform.position + tv3 * 100);
+		            trBody.LookAt(transform.position + bodyForward * 100);
 		            trBody.rotation = Quaternion.Euler(new Vector3(0, trBody.rotation.eulerAngles.y, 0) );
 		        } else {
             		moveRight = 0;
