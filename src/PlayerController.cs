@@ -483,8 +483,8 @@ public class PlayerController : MonoBehaviour {
 		}
     }
     [PunRPC]
-    void SendPos(Vector3 v) {
-    	transform.position = v; 
+    void SendPos(Vector3 position) {
+    	transform.position = position; 
     }
     [PunRPC]
     void SendRot(float r) {
@@ -492,41 +492,41 @@ public class PlayerController : MonoBehaviour {
     
 	// Inputs R P C 
     [PunRPC]
-    void SendHV(float varh, float varv, float varh2, float varv2) {
-    	h = varh; 
-    	v = varv; 
-	    trLegs.rotation = Quaternion.Euler(new Vector3(0, varh2, 0));
-        trBody.rotation = Quaternion.Euler(new Vector3(0, varv2, 0));
+    void SendHV(float horizontal, float vertical, float legsHeading, float bodyHeading) {
+    	h = horizontal; 
+    	v = vertical; 
+	    trLegs.rotation = Quaternion.Euler(new Vector3(0, legsHeading, 0));
+        trBody.rotation = Quaternion.Euler(new Vector3(0, bodyHeading, 0));
     }
     
     [PunRPC]
-    public void SendFire(string s, bool b) {
+    public void SendFire(string playerName, bool fire) {
         if (!isMain) {
-        	if (s == mechName) {
-	        	Debug.Log("Mech="+mechName+" SendFire?=" + b); 
-	        	isFireBool = b;
+        	if (playerName == mechName) {
+	        	Debug.Log("Mech="+mechName+" SendFire?=" + fire); 
+	        	isFireBool = fire;
 	        }
         }
     }    
 
     [PunRPC]
-    void SendStats(int a, int b) {
-    	health= a; 
-    	armor= b; 
+    void SendStats(int newHealth, int newArmor) {
+    	health= newHealth; 
+    	armor= newArmor; 
     }
     [PunRPC]
     void SendPID(int id) {
     	playerId = id; 
     }
     [PunRPC]
-    void SendName(string s, int a) {
-    	mechName = s; 
-    	textMesh.text = s;
-    	textMeshBack.text = s;
-    	localKills = a;
+    void SendName(string playerName, int kills) {
+    	mechName = playerName; 
+    	textMesh.text = playerName;
+    	textMeshBack.text = playerName;
+    	localKills = kills;
     }
     [PunRPC]
-    void SendSMP(int a) {
+    void SendSMP(int id) {
     	Main.Instance.plc.isSingleMode = false;
     	Main.Instance.textStatusBar.text = mechName + " connected"; 
     	Main.Instance.textStatusBar.gameObject.SetActive(true);
@@ -534,9 +534,9 @@ public class PlayerController : MonoBehaviour {
     }
 
 	[PunRPC]
-    void SendStatsByNum(int a, int c, string s) {
-    	if (photonView.viewID == c) {
-    			Damage(a, s); 
+    void SendStatsByNum(int damage, int viewID, string killerName) {
+    	if (photonView.viewID == viewID) {
+    			Damage(damage, killerName); 
     	}
     }
 
@@ -545,15 +545,15 @@ public class PlayerController : MonoBehaviour {
     }
 
     [PunRPC]
-    void SendMech(int a, int b, int c, int d, int e) {
-    	if (!IsPartIndex(a, mechLegs) || !IsPartIndex(b, mechBodies) || !IsPartIndex(c, mechWeapons) || !IsPartIndex(d, mechWeapons) || !IsPartIndex(e, mechWeapons)) {
+    void SendMech(int leg, int body, int weapon0, int weapon1, int weapon2) {
+    	if (!IsPartIndex(leg, mechLegs) || !IsPartIndex(body, mechBodies) || !IsPartIndex(weapon0, mechWeapons) || !IsPartIndex(weapon1, mechWeapons) || !IsPartIndex(weapon2, mechWeapons)) {
     		return;
     	}
-    	m_CurrentLeg = a; 
-    	m_CurrentBody = b; 
-    	m_CurrentWeapon0 = c; 
-    	m_CurrentWeapon1 = d; 
-    	m_CurrentWeapon2 = e; 
+    	m_CurrentLeg = leg; 
+    	m_CurrentBody = body; 
+    	m_CurrentWeapon0 = weapon0; 
+    	m_CurrentWeapon1 = weapon1; 
+    	m_CurrentWeapon2 = weapon2; 
     }
     [PunRPC]
     void SendMechUpd(bool b) {
@@ -569,10 +569,10 @@ public class PlayerController : MonoBehaviour {
     }  
 
     [PunRPC]
-    private void SendDeath(string s, bool b) {
-    	if (s == mechName) {
-    		isAlive = b;
-    		if (!b) {    		
+    private void SendDeath(string playerName, bool alive) {
+    	if (playerName == mechName) {
+    		isAlive = alive;
+    		if (!alive) {    		
     			health = 0; 
     			armor = 0; 
     		}
@@ -1015,12 +1015,12 @@ public class PlayerController : MonoBehaviour {
     #endregion
    
     #region FUNCTIONS
-    private void Damage(int ddd, string s) {
+    private void Damage(int damage, string killerName) {
         if (isAlive) {
             if (isMain) {
             	Main.Instance.smoothFollow.StartNoise(0.05f); 
             }
-            dmg = (int) (1 + ddd / (bonus/5+1)); 
+            dmg = (int) (1 + damage / (bonus/5+1)); 
             if (armor > 0) {
                 health -= dmg/4+1;
                 armor -= dmg; 
@@ -1034,10 +1034,10 @@ public class PlayerController : MonoBehaviour {
 
             if (health <= 0) {
                 health = 0;
-                Debug.Log("<color=red>" + s + " kill " + mechName + "</color>");
+                Debug.Log("<color=red>" + killerName + " kill " + mechName + "</color>");
 
                 if (isSingleMode) {
-                    Main.Instance.textStatusBar.text = s + " kill " + mechName;
+                    Main.Instance.textStatusBar.text = killerName + " kill " + mechName;
                     Main.Instance.textStatusBar.gameObject.SetActive(true);
                 } else {
                     if (isMain) {
@@ -1058,10 +1058,10 @@ public class PlayerController : MonoBehaviour {
                     Main.Instance.txtScoresOnCurrentBattle.text = "+" + (Main.Instance.gm.scores-Main.Instance.gm.scoresOnStart); 
                     Main.Instance.txtKills.text = Main.Instance.gm.kills.ToString();
                     Main.Instance.textBonusXP.gameObject.SetActive(true);
-                    Main.Instance.textBonusXP.text = s + " kill " + mechName;
+                    Main.Instance.textBonusXP.text = killerName + " kill " + mechName;
                     if (isSingleMode) {
                         for (int i = 0; i < Main.Instance.trPlayers.Length; i++) {
-                            if (Main.Instance.trPlayers[i].GetComponent<PlayerController>().mechName == s) {
+                            if (Main.Instance.trPlayers[i].GetComponent<PlayerController>().mechName == killerName) {
                                 Main.Instance.trPlayers[i].GetComponent<PlayerController>().localKills++;
                                 i = 100;
                             }
@@ -1083,7 +1083,7 @@ public class PlayerController : MonoBehaviour {
                 } else {
                     if (isSingleMode) {
                         for (int i = 0; i < Main.Instance.trPlayers.Length; i++) {
-                            if (Main.Instance.trPlayers[i].GetComponent<PlayerController>().mechName == s) {
+                            if (Main.Instance.trPlayers[i].GetComponent<PlayerController>().mechName == killerName) {
                                 if (i == 0) {
                                     Main.Instance.gm.kills++;
                                     Main.Instance.gm.scores += 40;
@@ -1125,10 +1125,10 @@ public class PlayerController : MonoBehaviour {
                             photonView.RPC("SendStatsByNum", PhotonTargets.Others, bullet.damage, photonView.viewID, Main.Instance.goPlayers[bullet.numMechOwner].GetComponent<PlayerController>().mechName);
 
                             if (health-bullet.damage <= 0) {
-                                string s = Main.Instance.goPlayers[bullet.numMechOwner].GetComponent<PlayerController>().mechName; 
-                                Debug.Log("<color=green>Send bonus: " + s + " +20");
+                                string killerName = Main.Instance.goPlayers[bullet.numMechOwner].GetComponent<PlayerController>().mechName; 
+                                Debug.Log("<color=green>Send bonus: " + killerName + " +20");
 
-                                if (Main.Instance.plc.mechName == s) {
+                                if (Main.Instance.plc.mechName == killerName) {
                                     Main.Instance.gm.xp += 40;
                                     Main.Instance.textBonusXP.text = "+40 XP";
                                     Main.Instance.goTextBonusXP.SetActive(true); 
@@ -1138,7 +1138,7 @@ public class PlayerController : MonoBehaviour {
                                     Main.Instance.textStatusBar.gameObject.SetActive(true); 
                                     
                                     //UPD STATS
-                                    Debug.Log("<color=green>" + s + " kill " + mechName + "</color>");
+                                    Debug.Log("<color=green>" + killerName + " kill " + mechName + "</color>");
                                      PlayerPrefs.SetInt("kills", PlayerPrefs.GetInt("kills") + 1); 
                                      Main.Instance.plc.localKills++; 
                                      Main.Instance.gm.kills = Main.Instance.plc.localKills; 
