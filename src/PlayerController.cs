@@ -239,12 +239,12 @@ public class PlayerController : MonoBehaviour {
 
 		#region SIMPLESWIPE
 		if (Main.Instance.simpleSwipe.isOn) {
-			trBody.Rotate(new Vector3(0, 1, 0) * Main.Instance.simpleSwipe.dx * 600 * turnSpeed * Time.deltaTime);
+			trBody.Rotate(Vector3.up * Main.Instance.simpleSwipe.dx * 600 * turnSpeed * Time.deltaTime);
             if (Main.Instance.simpleSwipe.mouseCurrX < Main.Instance.simpleSwipe.firstX-50) {
-                trBody.Rotate(new Vector3(0, 1, 0) * -100 * turnSpeed * Time.deltaTime);
+                trBody.Rotate(Vector3.up * -100 * turnSpeed * Time.deltaTime);
             } else {
                 if (Main.Instance.simpleSwipe.mouseCurrX > Main.Instance.simpleSwipe.firstX + 50) {
-                    trBody.Rotate(new Vector3(0, 1, 0) * 100 * turnSpeed * Time.deltaTime);
+                    trBody.Rotate(Vector3.up * 100 * turnSpeed * Time.deltaTime);
                 }   
             }
 		}
@@ -256,7 +256,7 @@ public class PlayerController : MonoBehaviour {
         turnH = t; 
     }
     public void TurnLeftRight() {
-        trBody.Rotate(new Vector3(0, 1, 0) * turnH * Time.deltaTime);
+        trBody.Rotate(Vector3.up * turnH * Time.deltaTime);
     }
 
     public void FireFromAllWeapons() {
@@ -783,17 +783,17 @@ public class PlayerController : MonoBehaviour {
             agent.enabled = false;
             if (isMain) {
                 //Determine Player Id
-                int[] ar = new int[4];
+                int[] takenIds = new int[4];
                 for (int i = 0; i < 4; i++) {
-                    ar[i] = -1;
+                    takenIds[i] = -1;
                 }
                 for (int i = 0; i < playersAtAwake.Length; i++) {
                     if (gameObject != playersAtAwake[i]) {
-                        ar[playersAtAwake[i].GetComponent<PlayerController>().playerId] = 1;
+                        takenIds[playersAtAwake[i].GetComponent<PlayerController>().playerId] = 1;
                     }
                 }
                 for (int i = 0; i < 4; i++) {
-                    if (ar[i] == -1) {
+                    if (takenIds[i] == -1) {
                         playerId = i; 
                         i = 100; 
                     }
