@@ -63,8 +63,8 @@ using UnityEngine.SceneManagement;
 		textWeaponRechSpeed, textWeaponCost;
 		float ftimer;
 		public float timerAds;
-		public Color colorShopButtonClosed = new Color(0.5f,0.5f,0.5f),
-		colorShopButtonOpened = new Color(1f,1f,1f),
+		public Color colorShopButtonClosed = Color.gray,
+		colorShopButtonOpened = Color.white,
 
 							colorShopButtonSelected = new Color(1f,1f,0f);
 		// Блокировка доступа к кнопкам Body и Legs.
@@ -133,23 +133,23 @@ using UnityEngine.SceneManagement;
 
 		public void btnSoundOnOff()				// Кнопка Вкл/Выкл музыки.
 		{
-			bool enabled;
+			bool soundOn;
 
 			// A "sound" value of 0 is sound off, so the press turns it on. The listener is looked
 			// up on a camera named "Main Camera", not on CameraAudioListener.
 			if (PlayerPrefs.GetInt("sound") == 0)
 			{
 				PlayerPrefs.SetInt("sound",1);
-				enabled = true;
+				soundOn = true;
 				ImageSoundButton.sprite = SoundEnabled; 
 			}
 			else
 			{
 				PlayerPrefs.SetInt("sound",0);
-				enabled = false;
+				soundOn = false;
 				ImageSoundButton.sprite = SoundDisabled; 
 			}
-			GameObject.Find ("Main Camera").GetComponent<AudioListener> ().enabled = enabled;
+			GameObject.Find ("Main Camera").GetComponent<AudioListener> ().enabled = soundOn;
 		}
 			
 			public void PlayerPrefsLoad()					// Вспомогательная функция, которая инициализирует и закидывает данные в PlayerPrefs.
@@ -247,7 +247,7 @@ using UnityEngine.SceneManagement;
 					LoadLevelButtons(); // Запускаем функцию, отвечающую за отображение на кнопках звездочек.
 				}
 				// The "sound" key drives the listener at startup, as it does for the sound button.
-				CameraAudioListener.enabled = (PlayerPrefs.GetInt("sound") == 1) ? true : false; // И включаем звук соответственно тому, что загрузили выше.
+				CameraAudioListener.enabled = PlayerPrefs.GetInt("sound") == 1; // И включаем звук соответственно тому, что загрузили выше.
 			}
 
 		/// <summary>
