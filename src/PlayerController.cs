@@ -85,7 +85,6 @@ public class PlayerController : MonoBehaviour {
 	private float animSpeed = 0;
 	public float angle = 0;
 	public float angle2 = 0; 
-    private Vector3 bodyForward; 
     public float freezeTimer = 0;
 
 	[Header("MechGeneration")]
@@ -117,7 +116,6 @@ public class PlayerController : MonoBehaviour {
 
 	public GameObject fx; 
 
-	private GameObject bulletObject; 
 	private float spawnTimer = 0;
 	private float deadTimer;
 
@@ -211,7 +209,7 @@ public class PlayerController : MonoBehaviour {
 		            m_CurrentMovement = trBody.forward * moveForward + trBody.right * moveRight;
 		            transform.position += m_CurrentMovement * speed * Time.deltaTime;
 
-		            bodyForward = trBody.forward;
+		            Vector3 bodyForward = trBody.forward;
 
 		            trLegs.LookAt(transform.position + m_CurrentMovement * 100);
 		            trLegs.rotation = Quaternion.Euler(new Vector3(0, trLegs.rotation.eulerAngles.y, 0) );
@@ -286,7 +284,7 @@ public class PlayerController : MonoBehaviour {
             			Main.Instance.soundsWeapon[weapons[n].soundNumber].Play();
             		}
             	}
-                bulletObject = (GameObject)Instantiate(weapons[n].bullet, weapons[n].bulletPlace.position, weapons[n].bulletPlace.rotation);
+                GameObject bulletObject = (GameObject)Instantiate(weapons[n].bullet, weapons[n].bulletPlace.position, weapons[n].bulletPlace.rotation);
 				bulletObject.GetComponent<Bullet>().numMechOwner = playerId; 
             }
             
